@@ -74,7 +74,7 @@ public class Voxel : NetworkBehaviour
 
 
     // 所有已实例化的体素，按位置查找
-    static Dictionary<Vector3, Voxel> instantiated = new Dictionary<Vector3, Voxel>();
+    public static Dictionary<Vector3, Voxel> instantiated = new Dictionary<Vector3, Voxel>();
 
 
 

@@ -41,6 +41,8 @@ public partial class WorldGenerator : NetworkBehaviour
 
 	private Dictionary<Vector2, int> heightCache;
 
+	public Dictionary<Vector3, GameObject> modified;
+
 	private GameObject snowVoxel;
 
 	private GameObject stoneVoxel;

@@ -1,0 +1,7 @@
+using UnityEngine;
+using UnityStandardAssets.Characters.FirstPerson;
+
+public class FirstPersonControllerImproved : MonoBehaviour
+{
+    public MouseLook mouseLook = new MouseLook();
+}

@@ -1,0 +1,4 @@
+public static class UIStrings
+{
+    public const string EmailPrefix = "Email: ";
+}
