@@ -22,12 +22,79 @@ public static class GameScene
         if (click != null) b.onClick.AddListener(click);
         return b;
     }
+    static RecipeTemplate recipe;
+    static readonly Dictionary<string, ItemTemplate> templates = new Dictionary<string, ItemTemplate>();
     static ItemTemplate Template(string name)
     {
-        var t = ScriptableObject.CreateInstance<ItemTemplate>();
-        t.name = name; t.image = new Sprite { name = name };
-        UnityHost.AddResource(t);
+        if (!templates.TryGetValue(name, out var t))
+        {
+            templates[name] = t = ScriptableObject.CreateInstance<ItemTemplate>();
+            t.name = name; t.image = new Sprite { name = name };
+        }
         return t;
+    }
+
+    static GameObject SlotPrefab<T>(string kind, GameObject tooltip) where T : Component
+    {
+        var g = Node(kind);
+        g.tag = kind;
+        dynamic slot = g.AddComponent<T>();
+        var tip = g.AddComponent<UIShowToolTip>();
+        tip.tooltipPrefab = tooltip;
+        slot.tooltip = tip;
+        slot.dragAndDropable = g.AddComponent<UIDragAndDropable>();
+        slot.image = Add<Image>("Image", g.transform);
+        var overlay = Node("Amount", g.transform);
+        slot.amountOverlay = overlay;
+        var amount = Add<Text>("AmountText", overlay.transform);
+        if (slot is UICraftingIngredientSlot) slot.amountOverlayText = amount;
+        else { slot.amountText = amount; slot.button = g.AddComponent<Button>(); }
+        if (slot is UIToolbarSlot) { slot.hotkeyText = Add<Text>("Hotkey", g.transform); slot.selectionOutline = Node("Outline", g.transform); }
+        return UnityHost.Prefab(g);
+    }
+
+    // game panel (hearts, toolbar), respawn, inventory with crafting, and pause panels
+    static void Hud(Transform canvas)
+    {
+        var tooltip = Node("ToolTip");
+        Add<Text>("Text", tooltip.transform);
+        UnityHost.Prefab(tooltip);
+
+        var game = Node("GamePanel", canvas);
+        var hearts = Add<UIHearts>("Hearts", game.transform);
+        hearts.content = hearts.transform;
+        hearts.heartFull = new Sprite { name = "HeartFull" };
+        hearts.heartEmpty = new Sprite { name = "HeartEmpty" };
+        hearts.slotPrefab = UnityHost.Prefab(Add<Image>("Heart")).gameObject;
+        var toolbar = Add<UIToolbar>("Toolbar", canvas);
+        toolbar.panel = Node("ToolbarPanel", toolbar.transform);
+        toolbar.content = toolbar.panel.transform;
+        toolbar.slotPrefab = SlotPrefab<UIToolbarSlot>("ToolbarSlot", tooltip).GetComponent<UIToolbarSlot>();
+
+        var respawn = Add<UIRespawn>("Respawn", canvas);
+        respawn.panel = Node("RespawnPanel", respawn.transform, false);
+        respawn.button = Add<Button>("RespawnButton", respawn.panel.transform);
+
+        var pause = Add<UIPause>("Pause", canvas);
+        pause.panelPause = Node("PausePanel", pause.transform, false);
+        pause.panelMainMenu = Node("MainMenuPanel", canvas, false);
+        Button("Quit", pause.panelPause.transform, pause.ClickedQuit);
+
+        var inventory = Add<UIInventory>("Inventory", canvas);
+        inventory.panel = Node("InventoryPanel", inventory.transform, false);
+        inventory.panelGame = game;
+        inventory.panelPause = pause.panelPause;
+        var ip = inventory.panel.transform;
+        inventory.inventoryContent = Node("InventoryContent", ip).transform;
+        inventory.inventorySlotPrefab = SlotPrefab<UIInventorySlot>("InventorySlot", tooltip).GetComponent<UIInventorySlot>();
+        inventory.craftingIngredientContent = Node("CraftingContent", ip).transform;
+        inventory.craftingIngredientSlotPrefab = SlotPrefab<UICraftingIngredientSlot>("CraftingIngredientSlot", tooltip).GetComponent<UICraftingIngredientSlot>();
+        var result = Node("CraftingResultSlot", ip);
+        result.tag = "CraftingResultSlot";
+        inventory.craftingResultDragAndDropable = result.AddComponent<UIDragAndDropable>();
+        inventory.craftingResultImage = result.AddComponent<Image>();
+        inventory.craftingResultToolTip = result.AddComponent<UIShowToolTip>();
+        inventory.craftingResultToolTip.tooltipPrefab = tooltip;
     }
 
     public static void Build(bool sample)
@@ -36,12 +103,15 @@ public static class GameScene
         Add<EventSystem>("EventSystem");
         var canvas = Add<Canvas>("Canvas").transform;
 
-        // items and the recipe under Resources
-        var stone = Template("Stone"); var wood = Template("Wood");
-        var recipe = ScriptableObject.CreateInstance<RecipeTemplate>();
-        recipe.name = "Pickaxe"; recipe.result = Template("Pickaxe");
-        UnityHost.SetField(recipe, "ingredients", new List<ItemTemplate> { stone, wood });
+        // items and the recipe under Resources: assets outlive scenes, so they are made once
+        if (recipe == null)
+        {
+            recipe = ScriptableObject.CreateInstance<RecipeTemplate>();
+            recipe.name = "Pickaxe"; recipe.result = Template("Pickaxe");
+            UnityHost.SetField(recipe, "ingredients", new List<ItemTemplate> { Template("Stone"), Template("Wood") });
+        }
         UnityHost.AddResource(recipe);
+        foreach (var t in templates.Values) UnityHost.AddResource(t);
 
         // prefabs
         var chunk = UnityHost.Prefab(Add<Chunk>("Chunk"));
@@ -105,6 +175,7 @@ public static class GameScene
         login.cancelButton = Button("Cancel", lp);
         login.quitButton = Button("Quit", lp);
 
+        Hud(canvas);
         if (sample) Add<UILoginSample>("LoginSample").manager = manager;
     }
 }
