@@ -176,6 +176,14 @@ public static class GameScene
         login.quitButton = Button("Quit", lp);
 
         Hud(canvas);
+
+        var chat = Add<UIChat>("Chat", canvas);
+        chat.panel = Node("ChatPanel", chat.transform);
+        chat.messageInput = Add<InputField>("MessageInput", chat.panel.transform);
+        chat.sendButton = Add<Button>("Send", chat.panel.transform);
+        chat.scrollRect = Add<ScrollRect>("Scroll", chat.panel.transform);
+        chat.content = Node("Content", chat.scrollRect.transform).transform;
+        chat.textPrefab = UnityHost.Prefab(Add<Text>("Message")).gameObject;
         if (sample) Add<UILoginSample>("LoginSample").manager = manager;
     }
 }
