@@ -75,9 +75,18 @@ public static class GameScene
         respawn.panel = Node("RespawnPanel", respawn.transform, false);
         respawn.button = Add<Button>("RespawnButton", respawn.panel.transform);
 
+        var menu = Add<MainMenu>("MainMenu", canvas);
+        menu.panelGame = game;
+        menu.panelMainMenu = Node("MainMenuPanel", menu.transform, false);
+        Button("Play", menu.panelMainMenu.transform, menu.ClickedPlay);
+        Button("Quit", menu.panelMainMenu.transform, menu.ClickedQuit);
+        var email = Node("Email", menu.panelMainMenu.transform);
+        email.AddComponent<Text>();
+        email.AddComponent<ShowEmail>().data = Add<GoogleData>("GoogleData");
+
         var pause = Add<UIPause>("Pause", canvas);
         pause.panelPause = Node("PausePanel", pause.transform, false);
-        pause.panelMainMenu = Node("MainMenuPanel", canvas, false);
+        pause.panelMainMenu = menu.panelMainMenu;
         Button("Quit", pause.panelPause.transform, pause.ClickedQuit);
 
         var inventory = Add<UIInventory>("Inventory", canvas);

@@ -175,7 +175,7 @@ namespace UnityEngine
         {
             var all = All.ToList();
             foreach (var t in all.Where(c => c.isTrigger))
-                foreach (var o in all.Where(o => o != t && o.gameObject != t.gameObject))
+                foreach (var o in all.Where(o => o && t && o.gameObject != t.gameObject))
                 {
                     Vector2 d = t.transform.position - o.transform.position;
                     bool now = Math.Abs(d.x) <= (t.size.x + o.size.x) / 2 && Math.Abs(d.y) <= (t.size.y + o.size.y) / 2;
