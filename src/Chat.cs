@@ -8,7 +8,6 @@ using UnityEngine.Networking;
 public class Chat : NetworkBehaviour
 {
     public int maxLength = 70;
-    public Color color = Color.white;
 
     // returns what the input box keeps: a blank message stays, a sent one clears it
     public string OnSubmit(string text)
@@ -25,7 +24,7 @@ public class Chat : NetworkBehaviour
     void RpcMsg(string sender, string text)
     {
         UIChat ui = FindObjectOfType<UIChat>();
-        if (ui != null) ui.AddMessage(new MessageInfo(sender + ": " + text, color));
+        if (ui != null) ui.AddMessage(new MessageInfo(sender + ": " + text, Color.white));
     }
 
     private void UNetVersion()

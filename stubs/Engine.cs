@@ -66,11 +66,9 @@ namespace UnityEngine
             comps.Add(transform);
             UnityHost.objects.Add(this);
         }
-        public GameObject gameObject => this;
         public bool activeSelf => self;
         public bool activeInHierarchy => self && !prefab && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
         public void SetActive(bool value) { if (self == value) return; self = value; UnityHost.Propagate(this); }
-        public bool CompareTag(string t) => tag == t;
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public Component AddComponent(Type type)
         {
@@ -102,11 +100,9 @@ namespace UnityEngine
         public override string name { get => gameObject.name; set => gameObject.name = value; }
         public string tag { get => gameObject.tag; set => gameObject.tag = value; }
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-        public Component GetComponent(Type t) => gameObject.GetComponent(t);
         public T[] GetComponents<T>() => gameObject.GetComponents<T>();
         public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
         public void SendMessage(string methodName, object value = null) => gameObject.SendMessage(methodName, value);
-        public bool CompareTag(string t) => gameObject.tag == t;
     }
 
     public class Behaviour : Component
@@ -125,7 +121,6 @@ namespace UnityEngine
         internal bool awoken, started, on;
         public void Invoke(string methodName, float time) => UnityHost.invokes.Add((this, methodName, Time.time + time));
         public void CancelInvoke(string methodName) => UnityHost.invokes.RemoveAll(i => i.b == this && i.m == methodName);
-        public bool IsInvoking(string methodName) => UnityHost.invokes.Any(i => i.b == this && i.m == methodName);
         public static void print(object message) => Debug.Log(message);
     }
 
@@ -141,7 +136,6 @@ namespace UnityEngine
         public Transform GetChild(int index) => children[index];
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
         public Transform Find(string n) => children.FirstOrDefault(c => c.name == n);
-        public void SetParent(Transform p) => SetParent(p, true);
         public void SetParent(Transform p, bool worldPositionStays)
         {
             Vector3 pos = position; Quaternion rot = rotation;
@@ -152,7 +146,6 @@ namespace UnityEngine
             UnityHost.Propagate(gameObject);
         }
         Vector3 Lossy => _parent == null ? localScale : Vector3.Scale(_parent.Lossy, localScale);
-        public Vector3 lossyScale => Lossy;
         public Vector3 position
         {
             get => _parent == null ? localPosition : _parent.TransformPoint(localPosition);
@@ -231,15 +224,15 @@ namespace UnityEngine
             }
             throw new MissingFieldException(target.GetType().Name, field);
         }
-        public static void Press(KeyCode k) { Input.held.Add(k); Input.down.Add(k); }
-        public static void Release(KeyCode k) { Input.held.Remove(k); Input.up.Add(k); }
+        public static void Press(KeyCode k) => Input.down.Add(k);
+        public static void Release(KeyCode k) => Input.up.Add(k);
         public static void PressButton(string b) => Input.buttons.Add(b);
         public static void SetAxis(string axis, float value) => Input.axes[axis] = value;
         public static void SetMouseButton(int button, bool held) => Input.mouse[button] = held;
 
         public static void Frame(float deltaTime = 1 / 60f)
         {
-            Time.deltaTime = deltaTime; Time.time += deltaTime; Time.frameCount++;
+            Time.deltaTime = deltaTime; Time.time += deltaTime;
             var pending = next.ToList(); next.Clear();
             foreach (var a in pending) a();
             foreach (var b in behaviours.ToList())
@@ -264,8 +257,8 @@ namespace UnityEngine
             Networking.NetworkServer.Reset();
             Clear();
             next.Clear(); resources.Clear(); scenes.Clear(); activeScene = "";
-            Time.time = 0; Time.frameCount = 0; quitRequested = false;
-            Input.held.Clear(); Input.axes.Clear(); Array.Clear(Input.mouse);
+            Time.time = 0; quitRequested = false;
+            Input.axes.Clear(); Array.Clear(Input.mouse);
             Screen.width = 1920; Screen.height = 1080;
             Cursor.lockState = CursorLockMode.None; Cursor.visible = true;
         }

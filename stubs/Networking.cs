@@ -90,7 +90,6 @@ namespace UnityEngine.Networking
         public static bool active { get; internal set; }
         internal readonly Dictionary<short, NetworkMessageDelegate> handlers = new Dictionary<short, NetworkMessageDelegate>();
         public NetworkConnection connection { get; internal set; }
-        public bool isConnected { get; internal set; }
         public void RegisterHandler(short msgType, NetworkMessageDelegate handler) => handlers[msgType] = handler;
     }
 
@@ -104,14 +103,13 @@ namespace UnityEngine.Networking
         public static List<NetworkConnection> connections = new List<NetworkConnection>();
         internal static Dictionary<short, NetworkMessageDelegate> handlers = new Dictionary<short, NetworkMessageDelegate>();
         internal static HashSet<NetworkIdentity> spawned = new HashSet<NetworkIdentity>();
-        static uint nextId;
         public static void RegisterHandler(short msgType, NetworkMessageDelegate handler) => handlers[msgType] = handler;
 
         public static void Spawn(GameObject obj)
         {
             var id = obj ? obj.GetComponent<NetworkIdentity>() : null;
             if (!active || id == null || id.isServer) return;
-            id.netId = ++nextId; id.isServer = true; id.isClient = localClientActive;
+            id.isServer = true; id.isClient = localClientActive;
             spawned.Add(id);
             foreach (var b in obj.GetComponents<NetworkBehaviour>()) if (b) b.OnStartServer();
             if (id.isClient) foreach (var b in obj.GetComponents<NetworkBehaviour>()) if (b) b.OnStartClient();
@@ -163,7 +161,6 @@ namespace UnityEngine.Networking
 
     public class NetworkIdentity : MonoBehaviour
     {
-        public uint netId { get; internal set; }
         public bool isServer { get; internal set; }
         public bool isClient { get; internal set; }
         public bool isLocalPlayer { get; internal set; }
@@ -183,9 +180,7 @@ namespace UnityEngine.Networking
     {
         NetworkIdentity Id => GetComponent<NetworkIdentity>();
         public bool isServer => Id.isServer;
-        public bool isClient => Id.isClient;
         public bool isLocalPlayer => Id.isLocalPlayer;
-        public uint netId => Id.netId;
         public NetworkConnection connectionToClient => Id.connectionToClient;
         protected uint syncVarDirtyBits { get; private set; }
         protected bool syncVarHookGuard { get; set; }
@@ -259,7 +254,6 @@ namespace UnityEngine.Networking
             UnityHost.next.Add(() =>
             {
                 if (client != c || !NetworkServer.active) return;
-                c.isConnected = true;
                 OnServerConnect(toClient);
                 OnClientConnect(toServer);
             });

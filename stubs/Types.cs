@@ -27,7 +27,6 @@ namespace UnityEngine
     {
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
-        public static int frameCount { get; internal set; }
     }
 
     public enum KeyCode
@@ -38,11 +37,10 @@ namespace UnityEngine
 
     public static class Input
     {
-        internal static HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
+        internal static HashSet<KeyCode> down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
         internal static HashSet<string> buttons = new HashSet<string>();
         internal static Dictionary<string, float> axes = new Dictionary<string, float>();
         internal static bool[] mouse = new bool[3];
-        public static bool GetKey(KeyCode key) => held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
         public static bool GetKeyUp(KeyCode key) => up.Contains(key);
         public static bool GetButtonDown(string buttonName) => buttons.Contains(buttonName);
@@ -138,7 +136,6 @@ namespace UnityEngine
         public void SetBool(string name, bool value) => p[name] = value;
         public bool GetBool(string name) => p.TryGetValue(name, out var v) && (bool)v;
         public void SetFloat(string name, float value) => p[name] = value;
-        public float GetFloat(string name) => p.TryGetValue(name, out var v) ? (float)v : 0;
     }
 
     public class Collider : Component { public bool isTrigger; }
@@ -161,8 +158,7 @@ namespace UnityEngine
     public class Rigidbody2D : Component
     {
         public Vector2 velocity;
-        public float mass = 1;
-        public void AddForce(Vector2 force) => velocity += force * (0.02f / mass);
+        public void AddForce(Vector2 force) => velocity += force * 0.02f;
     }
     public static class Physics2D
     {

@@ -35,7 +35,6 @@ namespace UnityEngine.EventSystems
     {
         public PointerEventData(EventSystem eventSystem) { }
         public GameObject pointerDrag;
-        public Vector2 position;
     }
     public interface IPointerEnterHandler { void OnPointerEnter(PointerEventData eventData); }
     public interface IPointerExitHandler { void OnPointerExit(PointerEventData eventData); }

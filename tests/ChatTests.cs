@@ -27,7 +27,10 @@ public class ChatTests : SceneTest
         Assert.False(input.isFocused);
 
         input.text = "  ";
+        input.Select();
+        UnityHost.SetMouseButton(0, true);
         chat.sendButton.onClick.Invoke();
+        Assert.True(input.isFocused);
         Assert.Equal("  ", input.text);
         Assert.Single(Lines());
 
