@@ -235,6 +235,7 @@ namespace UnityEngine
             Time.deltaTime = deltaTime; Time.time += deltaTime;
             var pending = next.ToList(); next.Clear();
             foreach (var a in pending) a();
+            // in creation order, each behaviour's Start right before its first FixedUpdate and Update
             foreach (var b in behaviours.ToList())
             {
                 if (!b.on || !b.isActiveAndEnabled) continue;
