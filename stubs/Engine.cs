@@ -23,17 +23,15 @@ namespace UnityEngine
         public override bool Equals(object o) => o is Object x ? this == x : o == null && destroyed;
         public override int GetHashCode() => RuntimeHelpers.GetHashCode(this);
 
-        public static T Instantiate<T>(T original) where T : Object
+        public static T Instantiate<T>(T original) where T : Object => Clone(original, null);
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
+            Clone(original, t => { t.localPosition = position; t.localRotation = rotation; });
+        // a GameObject, or a component of one, whose copy is then returned
+        static T Clone<T>(T original, Action<Transform> place) where T : Object
         {
-            if (original is GameObject g) return (T)(Object)UnityHost.Clone(g, null);
-            if (original is Component c) return (T)(Object)UnityHost.Clone(c.gameObject, null).comps[c.gameObject.comps.IndexOf(c)];
-            var copy = (T)original.MemberwiseClone(); copy.name = original.name + "(Clone)"; return copy;
-        }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            var go = original is Component c ? c.gameObject : (GameObject)(Object)original;
-            var clone = UnityHost.Clone(go, t => { t.localPosition = position; t.localRotation = rotation; });
-            return original is Component oc ? (T)(Object)clone.comps[go.comps.IndexOf(oc)] : (T)(Object)clone;
+            var go = original as GameObject ?? ((Component)(Object)original).gameObject;
+            var clone = UnityHost.Clone(go, place);
+            return original is Component c ? (T)(Object)clone.comps[go.comps.IndexOf(c)] : (T)(Object)clone;
         }
         public static void Destroy(Object o)
         {
