@@ -22,7 +22,7 @@ public static class Program
         var hearts = UnityEngine.Object.FindObjectOfType<UIHearts>();
         if (hearts != null) Console.WriteLine("hearts: " + hearts.content.childCount);
         var toolbar = UnityEngine.Object.FindObjectOfType<UIToolbar>();
-        if (toolbar != null) Console.WriteLine("toolbar slots: " + toolbar.content.childCount + ", selected " + player.toolbarSelection);
+        if (toolbar != null) Console.WriteLine("toolbar slots: " + toolbar.content.childCount + ", selected " + (player != null ? player.toolbarSelection.ToString() : "none"));
 
         UnityEngine.Object.FindObjectOfType<NetworkManagerSandbox>().StopHost();
         Console.WriteLine("world saved to " + Database.WorldPath());

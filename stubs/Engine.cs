@@ -55,7 +55,7 @@ namespace UnityEngine
         internal bool self = true, prefab, sceneObject;
         public string tag = "Untagged";
         public int layer;
-        public Transform transform { get; }
+        public Transform transform { get; private set; }
         public GameObject() : this("New Game Object") { }
         public GameObject(string name)
         {
@@ -73,6 +73,7 @@ namespace UnityEngine
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
                 if (GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
             var c = (Component)Activator.CreateInstance(type, true);
+            if (c is Transform t) { t.gameObject = this; t.Take(transform); return comps[0] = transform = t; }
             Attach(c);
             if (c is MonoBehaviour b) UnityHost.Activate(b);
             return c;
@@ -134,6 +135,13 @@ namespace UnityEngine
         public Transform GetChild(int index) => children[index];
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
         public Transform Find(string n) => children.FirstOrDefault(c => c.name == n);
+        // A RectTransform takes the plain Transform's place, as in Unity.
+        internal void Take(Transform old)
+        {
+            (localPosition, localRotation, localScale, _parent) = (old.localPosition, old.localRotation, old.localScale, old._parent);
+            if (_parent != null) _parent.children[_parent.children.IndexOf(old)] = this;
+            foreach (var c in old.children) { c._parent = this; children.Add(c); }
+        }
         public void SetParent(Transform p, bool worldPositionStays)
         {
             Vector3 pos = position; Quaternion rot = rotation;
@@ -339,6 +347,7 @@ namespace UnityEngine
         static GameObject Copy(GameObject src, Dictionary<Object, Object> map)
         {
             var g = new GameObject(src.name) { tag = src.tag, layer = src.layer, self = src.self };
+            if (src.transform is RectTransform r) { var t = g.AddComponent<RectTransform>(); (t.sizeDelta, t.pivot) = (r.sizeDelta, r.pivot); }
             map[src] = g; map[src.transform] = g.transform;
             g.transform.localPosition = src.transform.localPosition;
             g.transform.localRotation = src.transform.localRotation;

@@ -97,15 +97,15 @@ public class MenuTests : SceneTest
     }
 
     [Fact]
-    public void PanelPastTheRightEdgeComesBackOnScreen()
+    public void PanelPastTheTopLeftCornerComesBackOnScreen()
     {
         var panel = Node("Panel");
         var rect = panel.AddComponent<RectTransform>();
-        (rect.sizeDelta, rect.pivot) = (new Vector2(300, 200), Vector2.zero);
-        panel.transform.position = new Vector3(1800, 100, 0);
+        (rect.sizeDelta, rect.pivot) = (new Vector2(200, 150), new Vector2(0.5f, 0.5f));
+        rect.position = new Vector3(-30, 1050, 0);
         panel.AddComponent<UIKeepInScreen>();
         UnityHost.Frame();
-        Assert.Equal(new Vector3(1620, 100, 0), panel.transform.position);
+        Assert.Equal(new Vector3(100, 1005, 0), rect.position);
     }
 
     [Fact]
