@@ -359,12 +359,7 @@ namespace UnityEngine
                 g.Attach(n); map[c] = n;
             }
             foreach (var child in src.transform.children)
-            {
-                var cg = Copy(child.gameObject, map);
-                cg.transform.parent = g.transform;
-                cg.transform.localPosition = child.localPosition;
-                cg.transform.localRotation = child.localRotation;
-            }
+                Copy(child.gameObject, map).transform.SetParent(g.transform, false);
             return g;
         }
         static FieldInfo[] Serialized(Type type)
