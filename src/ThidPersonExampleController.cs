@@ -29,11 +29,12 @@ public class ThidPersonExampleController : MonoBehaviour
             // forward relative to camera rotation!
             moveVector = _mainCameraTransform.TransformDirection(movementVector);
             // Flattened to the ground plane so camera pitch can't tilt movement; normalizing then
-            // restores full length.
+            // restores full length before MovementSpeed scales it.
             moveVector.y = 0f;
 
             moveVector.Normalize();
             _transform.forward = moveVector;
+            moveVector *= MovementSpeed;
         }
 
         // Gravity is added every frame, including when there is no input, so the controller keeps

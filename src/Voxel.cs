@@ -299,8 +299,10 @@ public class Voxel : NetworkBehaviour
         }
         if ((num & 2) != 0)
         {
-            // Health updates go through OnHpHook, which redraws the crack.
-            this.OnHpHook((int) reader.ReadPackedUInt32());
+            // Health updates go through OnHpHook, which redraws the crack, and are then stored.
+            int value = (int) reader.ReadPackedUInt32();
+            this.OnHpHook(value);
+            this._health = value;
         }
     }
 }

@@ -118,12 +118,12 @@ public class MenuTests : SceneTest
         var body = Node("Body").AddComponent<ThidPersonExampleController>().transform;
         UnityHost.SetAxis(咱.剽, 1);
         UnityHost.Frame(0.5f);
-        Assert.Equal(new Vector3(0, -4.905f, 0.5f), body.position);
+        Assert.Equal(new Vector3(0, -4.905f, 5), body.position);
         Assert.True((body.forward - Vector3.forward).magnitude < 1e-4f);
         UnityHost.SetAxis(咱.剽, 0.02f);
         UnityHost.SetAxis(咱.剼, -0.02f);
         UnityHost.Frame(0.5f);
-        Assert.Equal(new Vector3(0, -9.81f, 0.5f), body.position);
+        Assert.Equal(new Vector3(0, -9.81f, 5), body.position);
         Assert.True((body.forward - Vector3.forward).magnitude < 1e-4f);
     }
 
