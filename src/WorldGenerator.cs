@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Networking;
 
-public partial class WorldGenerator : NetworkBehaviour
+public class WorldGenerator : NetworkBehaviour
 {
 	[Header("Chunks")]
 	[SerializeField]
@@ -39,9 +39,9 @@ public partial class WorldGenerator : NetworkBehaviour
 	[Header("Other")]
 	private NetworkManagerSandbox manager;
 
-	private Dictionary<Vector2, int> heightCache;
+	private Dictionary<Vector2, int> heightCache = new Dictionary<Vector2, int>();
 
-	public Dictionary<Vector3, GameObject> modified;
+	public Dictionary<Vector3, GameObject> modified = new Dictionary<Vector3, GameObject>();
 
 	private GameObject snowVoxel;
 
@@ -61,12 +61,6 @@ public partial class WorldGenerator : NetworkBehaviour
 
 	public static WorldGenerator singleton;
 
-	public WorldGenerator()
-	{
-		heightCache = new Dictionary<Vector2, int>();
-		modified = new Dictionary<Vector3, GameObject>();
-	}
-
 	private void Awake()
 	{
 		singleton = this;
@@ -74,50 +68,50 @@ public partial class WorldGenerator : NetworkBehaviour
 
 	public void Start()
 	{
-		List<GameObject> list = manager.SpawnableVoxels();
-		snowVoxel = list.Find((GameObject v) => v.tag == 咱.凰);
+		List<GameObject> prefabs = manager.SpawnableVoxels();
+		snowVoxel = prefabs.Find(v => v.tag == 咱.凰);
 		// A missing prefab is only logged. The field stays null and VoxelPredictAt then yields no
 		// block for that band.
 		if (snowVoxel == null)
 		{
 			Debug.LogError(咱.凜);
 		}
-		stoneVoxel = list.Find((GameObject v) => v.tag == 咱.凱);
+		stoneVoxel = prefabs.Find(v => v.tag == 咱.凱);
 		if (stoneVoxel == null)
 		{
 			Debug.LogError(咱.凝);
 		}
-		waterVoxel = list.Find((GameObject v) => v.tag == 咱.凲);
+		waterVoxel = prefabs.Find(v => v.tag == 咱.凲);
 		if (waterVoxel == null)
 		{
 			Debug.LogError(咱.凞);
 		}
-		sandVoxel = list.Find((GameObject v) => v.tag == 咱.凳);
+		sandVoxel = prefabs.Find(v => v.tag == 咱.凳);
 		if (sandVoxel == null)
 		{
 			Debug.LogError(咱.凟);
 		}
-		grassVoxel = list.Find((GameObject v) => v.tag == 咱.凴);
+		grassVoxel = prefabs.Find(v => v.tag == 咱.凴);
 		if (grassVoxel == null)
 		{
 			Debug.LogError(咱.几);
 		}
-		dirtVoxel = list.Find((GameObject v) => v.tag == 咱.凵);
+		dirtVoxel = prefabs.Find(v => v.tag == 咱.凵);
 		if (dirtVoxel == null)
 		{
 			Debug.LogError(咱.凡);
 		}
-		additionalVoxel1 = list.Find((GameObject v) => v.tag == 咱.凶);
+		additionalVoxel1 = prefabs.Find(v => v.tag == 咱.凶);
 		if (additionalVoxel1 == null)
 		{
 			Debug.LogError(咱.凢);
 		}
-		additionalVoxel2 = list.Find((GameObject v) => v.tag == 咱.凷);
+		additionalVoxel2 = prefabs.Find(v => v.tag == 咱.凷);
 		if (additionalVoxel2 == null)
 		{
 			Debug.LogError(咱.凣);
 		}
-		if (base.isServer)
+		if (isServer)
 		{
 			print(咱.凤 + Database.WorldPath());
 			if (Database.WorldExists())
@@ -130,21 +124,20 @@ public partial class WorldGenerator : NetworkBehaviour
 
 	public static float Noise(int x, int y, int seed, float frequency, float amplitude)
 	{
-		return Mathf.PerlinNoise((float)(seed + x) * frequency, (float)(seed + y) * frequency) * amplitude;
+		return Mathf.PerlinNoise((seed + x) * frequency, (seed + y) * frequency) * amplitude;
 	}
 
 	public static int Octave(int x, int y, int seed, float frequency, float amplitude, int n)
 	{
-		int num = 0;
+		int sum = 0;
 		for (int i = 1; i <= n; i++)
 		{
-			float num2 = Noise(x, y, seed, frequency / (float)(i * 2), amplitude * (float)(i * 2));
-			num += Mathf.RoundToInt(num2);
+			sum += Mathf.RoundToInt(Noise(x, y, seed, frequency / (i * 2), amplitude * (i * 2)));
 		}
 		// Each layer i samples at frequency / 2i and scales by 2i, so later layers are smoother
 		// but weigh more. With 7 octaves and amplitude 1 the layers add up to at most about
 		// 2+4+...+14 = 56 before rounding.
-		return num;
+		return sum;
 	}
 
 	public int SampleAt(int x, int z, int bottom, int top)
@@ -154,11 +147,11 @@ public partial class WorldGenerator : NetworkBehaviour
 		// changes to seed or frequency, do not alter a height already stored.
 		if (!heightCache.ContainsKey(key))
 		{
-			int num = Octave(x, z, seed, frequency, 1f, octaves);
+			int height = Octave(x, z, seed, frequency, 1f, octaves);
 			// Heights are raised to waterThresh before clamping. With the defaults every column
 			// height lies in 20..48.
-			num = Mathf.Max(waterThresh, num);
-			heightCache[key] = Mathf.Clamp(num, bottom, top);
+			height = Mathf.Max(waterThresh, height);
+			heightCache[key] = Mathf.Clamp(height, bottom, top);
 		}
 		return heightCache[key];
 	}
@@ -172,8 +165,8 @@ public partial class WorldGenerator : NetworkBehaviour
 		{
 			return modified[key];
 		}
-		int num = SampleAt(x, z, bottom, top);
-		if (y > num)
+		int height = SampleAt(x, z, bottom, top);
+		if (y > height)
 		{
 			return null;
 		}
@@ -182,11 +175,11 @@ public partial class WorldGenerator : NetworkBehaviour
 		{
 			return stoneVoxel;
 		}
-		if (num <= waterThresh)
+		if (height <= waterThresh)
 		{
 			return waterVoxel;
 		}
-		if (num <= sandThresh)
+		if (height <= sandThresh)
 		{
 			// A sand column's top block at waterThresh + 1 is left empty when any side neighbour
 			// is a water column. With the defaults, a height-21 column next to a height-20 column
@@ -197,11 +190,11 @@ public partial class WorldGenerator : NetworkBehaviour
 			}
 			return sandVoxel;
 		}
-		if (num <= dirtThresh)
+		if (height <= dirtThresh)
 		{
-			return (y >= num) ? grassVoxel : dirtVoxel;
+			return (y >= height) ? grassVoxel : dirtVoxel;
 		}
-		if (y == num && y >= snowThresh)
+		if (y == height && y >= snowThresh)
 		{
 			return snowVoxel;
 		}
@@ -218,28 +211,28 @@ public partial class WorldGenerator : NetworkBehaviour
 		}
 		// A position counts as hidden only when all six neighbours are predicted solid and
 		// non-trigger. Every prefab returned here must carry a Collider.
-		GameObject gameObject = VoxelPredictAt(x, y, z + 1);
-		if (gameObject == null || gameObject.GetComponent<Collider>().isTrigger)
+		GameObject forward = VoxelPredictAt(x, y, z + 1);
+		if (forward == null || forward.GetComponent<Collider>().isTrigger)
 		{
 			return false;
 		}
-		GameObject gameObject2 = VoxelPredictAt(x, y, z - 1);
-		if (gameObject2 == null || gameObject2.GetComponent<Collider>().isTrigger)
+		GameObject back = VoxelPredictAt(x, y, z - 1);
+		if (back == null || back.GetComponent<Collider>().isTrigger)
 		{
 			return false;
 		}
-		GameObject gameObject3 = VoxelPredictAt(x - 1, y, z);
-		if (gameObject3 == null || gameObject3.GetComponent<Collider>().isTrigger)
+		GameObject left = VoxelPredictAt(x - 1, y, z);
+		if (left == null || left.GetComponent<Collider>().isTrigger)
 		{
 			return false;
 		}
-		GameObject gameObject4 = VoxelPredictAt(x + 1, y, z);
-		if (gameObject4 == null || gameObject4.GetComponent<Collider>().isTrigger)
+		GameObject right = VoxelPredictAt(x + 1, y, z);
+		if (right == null || right.GetComponent<Collider>().isTrigger)
 		{
 			return false;
 		}
-		GameObject gameObject5 = VoxelPredictAt(x, y + 1, z);
-		if (gameObject5 == null || gameObject5.GetComponent<Collider>().isTrigger)
+		GameObject up = VoxelPredictAt(x, y + 1, z);
+		if (up == null || up.GetComponent<Collider>().isTrigger)
 		{
 			return false;
 		}
@@ -247,8 +240,8 @@ public partial class WorldGenerator : NetworkBehaviour
 		// beneath.
 		if (y > bottom)
 		{
-			GameObject gameObject6 = VoxelPredictAt(x, y - 1, z);
-			if (gameObject6 == null || gameObject6.GetComponent<Collider>().isTrigger)
+			GameObject down = VoxelPredictAt(x, y - 1, z);
+			if (down == null || down.GetComponent<Collider>().isTrigger)
 			{
 				return false;
 			}
@@ -279,26 +272,27 @@ public partial class WorldGenerator : NetworkBehaviour
 		{
 			return Voxel.instantiated[new Vector3(x, y, z)].gameObject;
 		}
-		GameObject gameObject = VoxelPredictAt(x, y, z);
-		if (gameObject != null)
+		GameObject prefab = VoxelPredictAt(x, y, z);
+		if (prefab != null)
 		{
-			GameObject gameObject2 = UnityEngine.Object.Instantiate(gameObject, new Vector3(x, y, z), Quaternion.identity);
-			NetworkServer.Spawn(gameObject2);
-			return gameObject2;
+			GameObject voxel = Instantiate(prefab, new Vector3(x, y, z), Quaternion.identity);
+			NetworkServer.Spawn(voxel);
+			return voxel;
 		}
 		return null;
 	}
 
 	public List<Vector3> DirectNeighborPositions(Vector3 center)
 	{
-		List<Vector3> list = new List<Vector3>();
-		list.Add(center + Vector3.forward);
-		list.Add(center + Vector3.back);
-		list.Add(center + Vector3.left);
-		list.Add(center + Vector3.right);
-		list.Add(center + Vector3.up);
-		list.Add(center + Vector3.down);
-		return list;
+		return new List<Vector3>
+		{
+			center + Vector3.forward,
+			center + Vector3.back,
+			center + Vector3.left,
+			center + Vector3.right,
+			center + Vector3.up,
+			center + Vector3.down
+		};
 	}
 
 	[Server]
@@ -309,8 +303,7 @@ public partial class WorldGenerator : NetworkBehaviour
 			Debug.LogWarning(咱.凩);
 			return;
 		}
-		List<Vector3> list = DirectNeighborPositions(pos);
-		foreach (Vector3 item in list)
+		foreach (Vector3 item in DirectNeighborPositions(pos))
 		{
 			// Existing voxels are kept, so only gaps are filled.
 			if (!Voxel.instantiated.ContainsKey(item))
@@ -332,8 +325,7 @@ public partial class WorldGenerator : NetworkBehaviour
 		{
 			return;
 		}
-		List<Vector3> list = DirectNeighborPositions(pos);
-		foreach (Vector3 item in list)
+		foreach (Vector3 item in DirectNeighborPositions(pos))
 		{
 			if (Voxel.instantiated.ContainsKey(item) && VoxelPredictOcclusionAt(item))
 			{
@@ -356,26 +348,24 @@ public partial class WorldGenerator : NetworkBehaviour
 			// range.
 			chunk.Value.players.Clear();
 		}
-		GameObject[] array = GameObject.FindGameObjectsWithTag(咱.凬);
-		foreach (GameObject gameObject in array)
+		foreach (GameObject playerObject in GameObject.FindGameObjectsWithTag(咱.凬))
 		{
-			Player component = gameObject.GetComponent<Player>();
-			Vector3 position = chunkPrefab.RoundToChunkPosition(gameObject.transform.position);
+			Player player = playerObject.GetComponent<Player>();
+			Vector3 position = chunkPrefab.RoundToChunkPosition(playerObject.transform.position);
 			// Offsets run from (int)(-range / 2f) to range / 2. Both 5 and 4 give -2..2, which is
 			// 5 chunks per axis.
-			for (int j = (int)((float)(-viewRangeInChunks) / 2f); j <= viewRangeInChunks / 2; j++)
+			for (int j = (int)(-viewRangeInChunks / 2f); j <= viewRangeInChunks / 2; j++)
 			{
-				for (int k = (int)((float)(-viewRangeInChunks) / 2f); k <= viewRangeInChunks / 2; k++)
+				for (int k = (int)(-viewRangeInChunks / 2f); k <= viewRangeInChunks / 2; k++)
 				{
-					Vector3 vector = new Vector3(position.x + (float)(chunkPrefab.sizeXZ * j), position.y, position.z + (float)(chunkPrefab.sizeXZ * k));
-					if (!Chunk.chunks.ContainsKey(vector))
+					Vector3 chunkPosition = new Vector3(position.x + chunkPrefab.sizeXZ * j, position.y, position.z + chunkPrefab.sizeXZ * k);
+					if (!Chunk.chunks.ContainsKey(chunkPosition))
 					{
-						GameObject gameObject2 = UnityEngine.Object.Instantiate(chunkPrefab.gameObject, vector, Quaternion.identity);
-						NetworkServer.Spawn(gameObject2);
+						NetworkServer.Spawn(Instantiate(chunkPrefab.gameObject, chunkPosition, Quaternion.identity));
 					}
 					// The indexer relies on the newly spawned chunk already being in Chunk.chunks.
 					// Otherwise it throws KeyNotFoundException.
-					Chunk.chunks[vector].players.Add(component);
+					Chunk.chunks[chunkPosition].players.Add(player);
 				}
 			}
 		}
@@ -385,31 +375,30 @@ public partial class WorldGenerator : NetworkBehaviour
 	{
 		// The footprint is centred on x and z with its base at y. For width 5 at x = 10 the
 		// footprint covers 8..12; for width 4 it covers 8..11.
-		int num = x - structure.width / 2;
-		int num2 = num + structure.width;
-		int num3 = y;
-		int num4 = num3 + structure.height;
-		int num5 = z - structure.depth / 2;
-		int num6 = num5 + structure.depth;
+		int minX = x - structure.width / 2;
+		int maxX = minX + structure.width;
+		int maxY = y + structure.height;
+		int minZ = z - structure.depth / 2;
+		int maxZ = minZ + structure.depth;
 		// A structure may not reach top, so its highest layer must be below top.
-		if (num4 > top)
+		if (maxY > top)
 		{
 			return false;
 		}
-		for (int i = num; i < num2; i++)
+		for (int i = minX; i < maxX; i++)
 		{
-			for (int j = num3; j < num4; j++)
+			for (int j = y; j < maxY; j++)
 			{
-				for (int k = num5; k < num6; k++)
+				for (int k = minZ; k < maxZ; k++)
 				{
 					Vector3 key = new Vector3(i, j, k);
 					if (Voxel.instantiated.ContainsKey(key) && Voxel.instantiated[key] != null)
 					{
 						return false;
 					}
-					Vector3 key2 = chunkPrefab.RoundToChunkPosition(key);
+					Vector3 chunkPos = chunkPrefab.RoundToChunkPosition(key);
 					// Cells in chunks that are not loaded also reject the placement.
-					if (!Chunk.chunks.ContainsKey(key2))
+					if (!Chunk.chunks.ContainsKey(chunkPos))
 					{
 						return false;
 					}
@@ -439,14 +428,14 @@ public partial class WorldGenerator : NetworkBehaviour
 				{
 					int index = structure.CalcIndex(i, j, k);
 					// Empty structure cells are skipped and leave existing blocks alone.
-					if (!(structure.voxels[index] == null))
+					if (structure.voxels[index] != null)
 					{
 						// These offsets match CanFitStructureAt, so a checked position spawns the
 						// same box. This method does not check the fit itself.
 						Vector3 position = new Vector3(x - structure.width / 2 + i, y + j, z - structure.depth / 2 + k);
-						GameObject gameObject = UnityEngine.Object.Instantiate(structure.voxels[index].gameObject, position, Quaternion.identity);
-						gameObject.transform.parent = parent;
-						NetworkServer.Spawn(gameObject);
+						GameObject voxel = Instantiate(structure.voxels[index].gameObject, position, Quaternion.identity);
+						voxel.transform.parent = parent;
+						NetworkServer.Spawn(voxel);
 					}
 				}
 			}
