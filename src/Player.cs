@@ -144,9 +144,9 @@ public class Player : NetworkBehaviour
             toolbarSelection = (int)reader.ReadPackedUInt32();
             return;
         }
-        int num = (int)reader.ReadPackedUInt32();
-        if ((num & 1) != 0) health = (int)reader.ReadPackedUInt32();
-        if ((num & 2) != 0) healthMax = (int)reader.ReadPackedUInt32();
-        if ((num & 4) != 0) toolbarSelection = (int)reader.ReadPackedUInt32();
+        int dirtyBits = (int)reader.ReadPackedUInt32();
+        if ((dirtyBits & 1) != 0) health = (int)reader.ReadPackedUInt32();
+        if ((dirtyBits & 2) != 0) healthMax = (int)reader.ReadPackedUInt32();
+        if ((dirtyBits & 4) != 0) toolbarSelection = (int)reader.ReadPackedUInt32();
     }
 }

@@ -27,8 +27,7 @@ public class UNETOnDestroyFix : NetworkBehaviour
     /// </summary>
     public override bool OnSerialize(NetworkWriter writer, bool forceAll)
     {
-        bool retVal = default(bool);
-        return retVal;
+        return false;
     }
     public override void OnDeserialize(NetworkReader reader, bool initialState)
     {

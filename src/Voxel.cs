@@ -42,8 +42,8 @@ public class Voxel : NetworkBehaviour
                 if (itemDrop != null)
                 {
                     // The drop spawns at the block centre plus a random XZ offset scaled by 0.5.
-                    GameObject itemw = Instantiate(itemDrop, transform.position + VoxelUtils.RandVec3XZ()*0.5f, itemDrop.transform.rotation);
-                    NetworkServer.Spawn(itemw);
+                    GameObject drop = Instantiate(itemDrop, transform.position + VoxelUtils.RandVec3XZ()*0.5f, itemDrop.transform.rotation);
+                    NetworkServer.Spawn(drop);
                 }
 
                 // 将该位置标记为已修改的空单元格
@@ -231,11 +231,6 @@ public class Voxel : NetworkBehaviour
         [param:In]
         set
         {
-            // Dirty bit 2 is _health and bit 1 is healthMax; OnSerialize and OnDeserialize must
-            // use the same bits.
-            uint num = 2U;
-            int networkhealth = value;
-            ref int local = ref _health;
             // On a host no update comes back over the network, so the hook runs here; the guard
             // stops re-entry if the hook sets health.
             if (NetworkServer.localClientActive && !base.syncVarHookGuard)
@@ -244,7 +239,9 @@ public class Voxel : NetworkBehaviour
                 this.OnHpHook(value);
                 base.syncVarHookGuard = false;
             }
-            base.SetSyncVar(networkhealth, ref local, num);
+            // Dirty bit 2 is _health and bit 1 is healthMax; OnSerialize and OnDeserialize must
+            // use the same bits.
+            base.SetSyncVar(value, ref _health, 2U);
         }
     }
     public override bool OnSerialize(NetworkWriter writer, bool forceAll)
@@ -292,12 +289,12 @@ public class Voxel : NetworkBehaviour
             this._health = (int) reader.ReadPackedUInt32();
             return;
         }
-        int num = (int) reader.ReadPackedUInt32();
-        if ((num & 1) != 0)
+        int dirtyBits = (int) reader.ReadPackedUInt32();
+        if ((dirtyBits & 1) != 0)
         {
             this.healthMax = (int) reader.ReadPackedUInt32();
         }
-        if ((num & 2) != 0)
+        if ((dirtyBits & 2) != 0)
         {
             // Health updates go through OnHpHook, which redraws the crack, and are then stored.
             int value = (int) reader.ReadPackedUInt32();
