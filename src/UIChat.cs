@@ -19,8 +19,8 @@ public class UIChat : MonoBehaviour
         // The panel hides, and no input is handled, while there is no local player.
         panel.SetActive(player != null);
         if (!player) return;
-        var lp = player.GetComponent<Chat>();        
-        messageInput.characterLimit = lp.maxLength;
+        var chat = player.GetComponent<Chat>();        
+        messageInput.characterLimit = chat.maxLength;
 
         if (VoxelUtils.AnyKeyUp(activationKeys)) {
             messageInput.Select();
@@ -31,7 +31,7 @@ public class UIChat : MonoBehaviour
             // Only ending the edit with an activation key sends the message, while clicking away
             // just deselects.
             if (VoxelUtils.AnyKeyDown(activationKeys)) {
-                var result = lp.OnSubmit(value);
+                var result = chat.OnSubmit(value);
                 // The box keeps whatever OnSubmit returns, so Chat decides what text remains.
                 messageInput.text = result;
                 messageInput.MoveTextEnd(false);
@@ -39,7 +39,7 @@ public class UIChat : MonoBehaviour
             UIUtils.DeselectCarefully();
         });
         sendButton.onClick.SetListener(() => {
-            var result = lp.OnSubmit(messageInput.text);
+            var result = chat.OnSubmit(messageInput.text);
             messageInput.text = result;
             messageInput.MoveTextEnd(false);
             UIUtils.DeselectCarefully();

@@ -27,7 +27,7 @@ public class UIInventory : MonoBehaviour
     /// <summary>
     /// Each holds only this frame's button-down result.
     /// </summary>
-    bool drag;
+    bool toggle;
     bool pause;
 
     /// <summary>
@@ -163,9 +163,9 @@ public class UIInventory : MonoBehaviour
         }
 
         // inventory toggle button pressed?
-        drag = CnControls.CnInputManager.GetButtonDown(咱.勘);
+        toggle = CnControls.CnInputManager.GetButtonDown(咱.勘);
         // Ignored while any input field is active, so typing doesn't toggle the panel.
-        if (drag && !UIUtils.AnyInputActive())
+        if (toggle && !UIUtils.AnyInputActive())
         {
             // Game and inventory panels flip together, so exactly one stays visible if they
             // started opposite.

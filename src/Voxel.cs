@@ -254,32 +254,32 @@ public class Voxel : NetworkBehaviour
             return true;
         }
         // A delta writes the dirty mask once, followed only by the changed fields in bit order.
-        bool flag = false;
+        bool maskWritten = false;
         if ((base.syncVarDirtyBits & 1) != 0)
         {
-            if (!flag)
+            if (!maskWritten)
             {
                 writer.WritePackedUInt32(base.syncVarDirtyBits);
-                flag = true;
+                maskWritten = true;
             }
             writer.WritePackedUInt32((uint) this.healthMax);
         }
         if ((base.syncVarDirtyBits & 2) != 0)
         {
-            if (!flag)
+            if (!maskWritten)
             {
                 writer.WritePackedUInt32(base.syncVarDirtyBits);
-                flag = true;
+                maskWritten = true;
             }
             writer.WritePackedUInt32((uint) this._health);
         }
         // The mask is written even when nothing is dirty, because the reader always reads it
         // first.
-        if (!flag)
+        if (!maskWritten)
         {
             writer.WritePackedUInt32(base.syncVarDirtyBits);
         }
-        return flag;
+        return maskWritten;
     }
     public override void OnDeserialize(NetworkReader reader, bool initialState)
     {
