@@ -254,32 +254,32 @@ public class Voxel : NetworkBehaviour
             return true;
         }
         // A delta writes the dirty mask once, followed only by the changed fields in bit order.
-        bool maskWritten = false;
+        bool wroteField = false;
         if ((base.syncVarDirtyBits & 1) != 0)
         {
-            if (!maskWritten)
+            if (!wroteField)
             {
                 writer.WritePackedUInt32(base.syncVarDirtyBits);
-                maskWritten = true;
+                wroteField = true;
             }
             writer.WritePackedUInt32((uint) this.healthMax);
         }
         if ((base.syncVarDirtyBits & 2) != 0)
         {
-            if (!maskWritten)
+            if (!wroteField)
             {
                 writer.WritePackedUInt32(base.syncVarDirtyBits);
-                maskWritten = true;
+                wroteField = true;
             }
             writer.WritePackedUInt32((uint) this._health);
         }
         // The mask is written even when nothing is dirty, because the reader always reads it
         // first.
-        if (!maskWritten)
+        if (!wroteField)
         {
             writer.WritePackedUInt32(base.syncVarDirtyBits);
         }
-        return maskWritten;
+        return wroteField;
     }
     public override void OnDeserialize(NetworkReader reader, bool initialState)
     {
